@@ -174,9 +174,9 @@ namespace MicroTwit
                         showMainWindow();
                     }
                 }
-                // Any click moves a normal or caution icon back to online. Mention, offline and
+                // Any click moves an online or caution icon back to online. Mention, offline and
                 // noauth icons stay as they are.
-                if (taskTrayControl.getStatus() == TaskTrayControl.IconStatus.normal ||
+                if (taskTrayControl.getStatus() == TaskTrayControl.IconStatus.online ||
                     taskTrayControl.getStatus() == TaskTrayControl.IconStatus.caution)
                 {
                     taskTrayControl.setIcon(TaskTrayControl.IconStatus.online);

@@ -110,7 +110,7 @@ namespace MicroTwit
             // tweetGet is only set after the PIN button is pressed, so OK completes sign-in only
             // in that case.
             if (tweetGet != null)
-                tweetGet.authenticationComplete();
+                tweetGet.authenticationComplete(this.txtAuthPin.Text);
             this.Close();
         }
 
@@ -153,7 +153,7 @@ namespace MicroTwit
         {
             // The current PIN is kept before a new sign-in begins.
             oldPinCode = Properties.Settings.Default.PIN_CODE;
-            tweetGet = new TweetGet();
+            tweetGet = new TweetGet(0);
             // Opens the authorize URI in the default browser so the user can get a PIN.
             System.Diagnostics.Process.Start(tweetGet.makeAuthorizeUri().ToString());
         }

@@ -1,9 +1,6 @@
 using CoreTweet;
 using MicroTwit.Preferences;
 using log4net;
-using MicroTwit.FileController;
-using MicroTwit.Task;
-using MicroTwit.Utils;
 using System;
 using System.Threading.Tasks;
 using System.Linq;

@@ -188,7 +188,7 @@ namespace MicroTwit.Preferences
         {
             this.TabItemsTwitter.Clear();
             this.TabItemsMastodon.Clear();
-            ArrayList list = new AccountItemsControl().jsonToAccountItems(Settings.Default.ACCOUNTS);
+            ObservableCollection<AccountItems> list = new AccountItemsControl().jsonToAccountItems(Settings.Default.ACCOUNTS);
             foreach (AccountItems item in list)
             {
                 switch (item.InstanceKind)
