@@ -63,15 +63,10 @@ namespace MicroTwit
                 st.Close();
                 st.Dispose();
 
-                // The downloaded picture is replaced by a placeholder whenever isSensitive is set;
-                // only null keeps the real image.
+                // A post marked sensitive shows the NSFW placeholder instead of its picture.
                 if (isSensitive == true)
                 {
                     origBitmap = getNSFWImage();
-                }
-                else if (isSensitive == false)
-                {
-                    origBitmap = getDummyImage();
                 }
 	
                 double height;
