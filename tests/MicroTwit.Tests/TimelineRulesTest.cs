@@ -125,6 +125,7 @@ namespace MicroTwit.Tests
                 }
             });
 
+            string shippedList = File.ReadAllText("ExpandUrlList.xml");
             File.WriteAllText("ExpandUrlList.xml", "<ArrayOfString><string>localhost</string></ArrayOfString>");
             File.WriteAllText("twitter.json", $$"""
             { "pin": "1", "access_token": "tok", "access_token_secret": "sec", "user_id": 1,
@@ -137,11 +138,33 @@ namespace MicroTwit.Tests
             Properties.Settings.Default.TWEET_COUNT_GET = 20;
             Properties.Settings.Default.IS_SHORT_URL_EXPAND = true;
 
-            var tweetGet = new TweetGet(0);
-            await tweetGet.getTweet(MainWindow.TWEET_MODE.Timeline);
-            Assert.Equal($"read {root}s and https://other.test/b pic", tweetGet.selectTweet(0).Text);
-            Assert.True(tweetGet.createShortUrlList(9));
-            Assert.Equal($"read {root}end and https://other.test/b pic", tweetGet.selectTweet(0).Text);
+            try
+            {
+                var tweetGet = new TweetGet(0);
+                await tweetGet.getTweet(MainWindow.TWEET_MODE.Timeline);
+                Assert.Equal($"read {root}s and https://other.test/b pic", tweetGet.selectTweet(0).Text);
+                Assert.True(tweetGet.createShortUrlList(9));
+                Assert.Equal($"read {root}end and https://other.test/b pic", tweetGet.selectTweet(0).Text);
+            }
+            finally
+            {
+                File.WriteAllText("ExpandUrlList.xml", shippedList);
+            }
+        }
+
+        [Fact]
+        public void ShippedDataFilesAreReadAsTheProgramExpects()
+        {
+            string src = Path.Combine(AppContext.BaseDirectory, "..", "..", "..", "..", "..", "src");
+            var icons = new CautionIcons().xmlToList();
+            Assert.Equal(Enumerable.Range(0, icons.Count), icons.Select(i => i.id));
+            Assert.All(icons, i => Assert.True(File.Exists(Path.Combine(src, i.filename.Replace('\\', '/')))));
+
+            var sites = new ImageUrl().xmlToList();
+            Assert.Equal("instagram.com", Assert.Single(sites).domain);
+            Assert.Equal(new[] { "tag", "url" }, sites[0].rule.Select(r => r.Substring(0, r.IndexOf(':'))));
+
+            Assert.Contains("bit.ly", new TweetGet(0).xmlToList());
         }
     }
 }
