@@ -210,7 +210,7 @@ namespace Mastonet
         {
             var instance = Open();
             var original = instance.Original(statusId);
-            var boost = instance.Statuses.FirstOrDefault(s => s.AccountId == instance.AccountId && s.ReblogId == original.Id);
+            var boost = instance.OwnBoost(original);
             if (boost == null)
             {
                 boost = new Status
@@ -235,7 +235,7 @@ namespace Mastonet
         {
             var instance = Open();
             var original = instance.Original(statusId);
-            var boost = instance.Statuses.FirstOrDefault(s => s.AccountId == instance.AccountId && s.ReblogId == original.Id);
+            var boost = instance.OwnBoost(original);
             if (boost != null)
             {
                 instance.Statuses.Remove(boost);
@@ -294,6 +294,12 @@ namespace Mastonet
         {
             var status = Statuses.FirstOrDefault(s => s.Id == id) ?? throw new InvalidOperationException("404 Record not found: status " + id);
             return status.ReblogId.HasValue ? Original(status.ReblogId.Value) : status;
+        }
+
+        /// <summary>The signed-in account's boost of original, or null.</summary>
+        internal Status OwnBoost(Status original)
+        {
+            return Statuses.FirstOrDefault(s => s.AccountId == AccountId && s.ReblogId == original.Id);
         }
 
         internal Status Link(Status status)
