@@ -278,9 +278,9 @@ namespace MicroTwit
         }
         protected void addQuoteMediUrls(string url)
         {
-            if (quotedMediaUrls.IndexOf(url) < 0)
+            if (quotedInformation.MediaUrls.IndexOf(url) < 0)
             {
-                quotedMediaUrls.Add(url);
+                quotedInformation.MediaUrls.Add(url);
             }
         }
        

@@ -262,7 +262,7 @@ namespace MicroTwit
                     quotedInformation.Quoted = true;
                     setQuotedInformation(statusRetweeted.QuotedStatus);
 
-                    quotedMediaUrls.Clear();
+                    quotedInformation.MediaUrls.Clear();
                     // Quoted media is read from the resolved status, which for a retweet is the
                     // original post.
                     addQuotedUrls(status.QuotedStatus.Entities);

@@ -24,7 +24,7 @@ namespace MicroTwit.Tests
         }
 
         /// <summary>
-        /// "me" (1) follows bob (2); carol (3) is protected; dave (4) is quoted and retweeted by bob.
+        /// "me" (1) follows bob (2); carol (3) is protected; dave (4) is quoted and retweeted by bob, with a photo.
         /// Home timeline, newest first: 15 (me), 14 (bob quotes 12), 13 (bob retweets 12), 10 (bob, with a photo).
         /// </summary>
         internal static void WriteTwitter()
@@ -42,7 +42,8 @@ namespace MicroTwit.Tests
                 { "id": 10, "user_id": 2, "created_at": "2026-12-13T09:00:00+00:00", "text": "hello world https://t.co/m1", "favorite_count": 2, "retweet_count": 0,
                   "entities": { "media": [ { "media_url": "https://img.test/m1.jpg", "url": "https://t.co/m1", "expanded_url": "https://twitter.test/bob/status/10/photo/1" } ] } },
                 { "id": 11, "user_id": 3, "created_at": "2026-12-13T09:10:00+00:00", "text": "secret hello" },
-                { "id": 12, "user_id": 4, "created_at": "2026-12-13T09:20:00+00:00", "text": "dave says hello", "retweet_count": 1 },
+                { "id": 12, "user_id": 4, "created_at": "2026-12-13T09:20:00+00:00", "text": "dave says hello", "retweet_count": 1,
+                  "extended_entities": { "media": [ { "media_url": "https://img.test/d1.jpg", "url": "https://t.co/d1" } ] } },
                 { "id": 13, "user_id": 2, "created_at": "2026-12-13T09:30:00+00:00", "text": "RT @dave: dave says hello", "retweeted_status_id": 12 },
                 { "id": 14, "user_id": 2, "created_at": "2026-12-13T09:40:00+00:00", "text": "look at this", "quoted_status_id": 12 },
                 { "id": 15, "user_id": 1, "created_at": "2026-12-13T09:50:00+00:00", "text": "my words" }

@@ -38,6 +38,7 @@ namespace MicroTwit.Tests
             Assert.True(quote.quotedInformation.Quoted);
             Assert.Equal("dave says hello", quote.quotedInformation.Text);
             Assert.Equal("dave", quote.quotedInformation.ScreenName);
+            Assert.Equal(new[] { "https://img.test/d1.jpg" }, quote.quotedInformation.MediaUrls);
 
             var retweet = tg.selectTweet(2);
             Assert.True(retweet.Retweeted);
