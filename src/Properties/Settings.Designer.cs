@@ -206,7 +206,7 @@ namespace MicroTwit.Properties {
         
         [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("")]
+        [global::System.Configuration.DefaultSettingValueAttribute("tviFont1")]
         public string CURRENT_TREE_ITEM {
             get {
                 return ((string)(this["CURRENT_TREE_ITEM"]));
