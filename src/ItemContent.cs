@@ -106,8 +106,6 @@ namespace MicroTwit
             get
             {
                 // RetweetCount never returns null, so this only tests for a count above zero.
-                // Changing the count later does not refresh this visibility, because no
-                // notification is raised for it.
                 var ret = (this.RetweetCount > 0) ? true : false;
                 return (ret == false) ? UI_COLLAPPSED : UI_VISIBLE;
             }
@@ -748,7 +746,7 @@ namespace MicroTwit
 
                 return _RetweetCount;
             }
-            set { _RetweetCount = value; OnPropertyChanged("RetweetCount"); }
+            set { _RetweetCount = value; OnPropertyChanged("RetweetCount"); OnPropertyChanged("RetweetedCountVisibility"); }
         }
 
         public int? FavoriteCount
@@ -762,7 +760,7 @@ namespace MicroTwit
 
                 return _FavoriteCount;
             }
-            set { _FavoriteCount = value; OnPropertyChanged("FavoriteCount"); }
+            set { _FavoriteCount = value; OnPropertyChanged("FavoriteCount"); OnPropertyChanged("FavoritedCountVisibility"); }
         }
         //-------------------------------------------------------------------
         #endregion

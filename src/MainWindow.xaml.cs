@@ -69,8 +69,8 @@ namespace MicroTwit
                 wndMain.Height = Properties.Settings.Default.WINDOW_SIZE_HEIGHT;
                 wndMain.Top = Properties.Settings.Default.WINDOW_POSITION_TOP;
                 wndMain.Left = Properties.Settings.Default.WINDOW_POSITION_LEFT;
-                wndMain.ResizeMode = (Properties.Settings.Default.WINDOW_RESIZE_NO) ? ResizeMode.NoResize : ResizeMode.CanResizeWithGrip;
             }
+            wndMain.ResizeMode = (Properties.Settings.Default.WINDOW_RESIZE_NO) ? ResizeMode.NoResize : ResizeMode.CanResizeWithGrip;
 
             if (Properties.Settings.Default.WINDOW_INIT_MINIMIZE)
             {
@@ -115,6 +115,8 @@ namespace MicroTwit
 
             windowWidth = this.Width;
             updateAlgorithm();
+            updateBackgroundColor();
+            updateColorAndFont();
 
             // Timer起動
             InitTimer();
@@ -811,10 +813,9 @@ namespace MicroTwit
                                     }
                                 }
 
-                                // This first pass is sent to the UI only when the tweet itself has
-                                // attached images. Quoted images from a tweet with no own images
-                                // wait for the second pass.
-                                if (images.Count > 0)
+                                // This first pass is sent to the UI when the tweet or its quote has
+                                // attached images.
+                                if (images.Count > 0 || quotedImages.Count > 0)
                                 {
                                     Dispatcher.Invoke(new UpdateTweetImages(updateTweetImages), tg.Id, instance, images, quotedImages);
                                 }
@@ -1601,6 +1602,11 @@ namespace MicroTwit
         private void txtTweet_PreviewMouseRightButtonDown(object sender, MouseButtonEventArgs e)
         {
             TextBox txtBox = (TextBox)sender;
+            // The TextBox takes the mouse-down, so the row is not selected: the clicked post is
+            // taken from the text box's item instead.
+            ItemContent item = (ItemContent)txtBox.DataContext;
+            selectedTweetId = item.TweetId;
+            selectedInstance = item.Instance;
             mousePoint = new Point(
                 e.GetPosition(txtBox).X,
                 e.GetPosition(txtBox).Y
