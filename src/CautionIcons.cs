@@ -51,6 +51,8 @@ namespace MicroTwit
             var icon = makeDrawingIcon(id);
             MemoryStream ms = new MemoryStream();
             icon.Save(ms);
+            icon.Dispose();
+            ms.Position = 0;
 
             var bi = new System.Windows.Media.Imaging.BitmapImage();
             bi.BeginInit();

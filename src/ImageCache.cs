@@ -60,15 +60,16 @@ namespace MicroTwit
             if (File.Exists(fileName))
             {
                 BitmapImage bmp = new BitmapImage();
-                FileStream fileStream = File.OpenRead(fileName);
-                bmp.BeginInit();
-                // OnLoad reads all pixels during EndInit, so the stream can be closed right after
-                // and the frozen image still works on any thread.
-                bmp.CacheOption = BitmapCacheOption.OnLoad;
-                bmp.StreamSource = fileStream;
-                bmp.EndInit();
-                bmp.Freeze();
-                fileStream.Close();
+                using (FileStream fileStream = File.OpenRead(fileName))
+                {
+                    bmp.BeginInit();
+                    // OnLoad reads all pixels during EndInit, so the stream can be closed right
+                    // after and the frozen image still works on any thread.
+                    bmp.CacheOption = BitmapCacheOption.OnLoad;
+                    bmp.StreamSource = fileStream;
+                    bmp.EndInit();
+                    bmp.Freeze();
+                }
 
                 return bmp;
             }
@@ -163,12 +164,13 @@ namespace MicroTwit
 
             try
             {
-                WebClient wc = new WebClient();
-                Stream st = wc.OpenRead(url);
-                // The Bitmap is built from the open stream and only used afterwards as a source
-                // for re-encoding to PNG.
-                bitmap = new Bitmap(st);
-                st.Close();
+                using (WebClient wc = new WebClient())
+                using (Stream st = wc.OpenRead(url))
+                {
+                    // The Bitmap is built from the open stream and only used afterwards as a
+                    // source for re-encoding to PNG.
+                    bitmap = new Bitmap(st);
+                }
 
                 using (MemoryStream stream = new MemoryStream())
                 {
@@ -201,6 +203,10 @@ namespace MicroTwit
             catch (Exception e)
             {
                 log4net.Warn(e.Message);
+            }
+            finally
+            {
+                bitmap?.Dispose();
             }
         }
 

@@ -56,16 +56,19 @@ namespace MicroTwit
             try
             {
                 Bitmap origBitmap = null;
-                WebClient wc = new WebClient();
-                wc.Headers.Add("User-Agent", UA);
-                Stream st = wc.OpenRead(url);
-                origBitmap = new Bitmap(st);
-                st.Close();
-                st.Dispose();
+                using (WebClient wc = new WebClient())
+                {
+                    wc.Headers.Add("User-Agent", UA);
+                    using (Stream st = wc.OpenRead(url))
+                    {
+                        origBitmap = new Bitmap(st);
+                    }
+                }
 
                 // A post marked sensitive shows the NSFW placeholder instead of its picture.
                 if (isSensitive == true)
                 {
+                    origBitmap.Dispose();
                     origBitmap = getNSFWImage();
                 }
 	
@@ -144,8 +147,8 @@ namespace MicroTwit
         /// <returns></returns>
         internal BitmapImage getExtImage(ref string url, double width, InterpolationMode algo, bool? isSensitive)
 	    {
-            // Holds scheme, host and path up to the query; used as the prefix for a "url" rule
-            // result that is not absolute.
+            // Holds scheme, host and port; used as the prefix for a "url" rule result that is not
+            // absolute, i.e. an address relative to the site root.
             string domain = getDomainInUrl(url);
             int width1=0, height1=0;
             List<ImageFromWeb> ifmList = new List<ImageFromWeb>();
@@ -212,12 +215,10 @@ namespace MicroTwit
 			                        }
 			                        break;
 		                        case "replace":
-			                        // The first character is the separator, e.g. "|a|b" splits
-			                        // into "", "a", "|"?no: "|a|b|" gives "", "a", "b", "", so
-			                        // words[1] is replaced by words[3]; the value needs at least
-			                        // three separators.
+			                        // The first character is the separator, e.g. "|a|b|" gives
+			                        // "", "a", "b", "", so words[1] is replaced by words[2].
 			                        string[] words = body.Split(body[0]);
-			                        html = html.Replace(words[1],words[3]);
+			                        html = html.Replace(words[1],words[2]);
 			                        break;
                                 default:
                                     break;
@@ -308,16 +309,17 @@ namespace MicroTwit
                 var req = (HttpWebRequest)WebRequest.Create(url);
                 req.Method = "GET";
                 req.UserAgent = UA;
-                var res = (HttpWebResponse)req.GetResponse();
-
-                Stream st = res.GetResponseStream();
-                // Throws on an unknown encoding name; the catch returns null HTML and later rules
-                // then fail.
-                StreamReader sr = new StreamReader(st, System.Text.Encoding.GetEncoding(enc));
-                html = sr.ReadToEnd();
-                sr.Close();
-                st.Close();
-                res.Close();
+                using (var res = (HttpWebResponse)req.GetResponse())
+                {
+                    Stream st = res.GetResponseStream();
+                    // Throws on an unknown encoding name; the catch returns null HTML and later
+                    // rules then fail.
+                    StreamReader sr = new StreamReader(st, System.Text.Encoding.GetEncoding(enc));
+                    html = sr.ReadToEnd();
+                    sr.Close();
+                    st.Close();
+                    res.Close();
+                }
             }
             catch (Exception e)
             {
@@ -488,7 +490,7 @@ namespace MicroTwit
             try
             {
                 Uri uri = new Uri(url);
-                domain = uri.GetLeftPart(UriPartial.Path);
+                domain = uri.GetLeftPart(UriPartial.Authority);
             }
             catch (Exception e)
             {

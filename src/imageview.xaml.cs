@@ -26,13 +26,12 @@ namespace MicroTwit {
             this.url = url;
 
             try {
-                WebClient wc = new WebClient();
-                Stream st = wc.OpenRead(url);
-                Bitmap b = new Bitmap(st);
-                st.Close();
+                Bitmap b;
+                using (WebClient wc = new WebClient())
+                using (Stream st = wc.OpenRead(url)) {
+                    b = new Bitmap(st);
+                }
                 Console.WriteLine("ImageSize：" + b.Width + "x" + b.Height);
-                st.Dispose();
-                wc.Dispose();
 
                 using(MemoryStream s = new MemoryStream()) {
                     b.Save(s, ImageFormat.Png);
@@ -91,11 +90,11 @@ namespace MicroTwit {
 
             // Below the minimum width the zoom out is ignored entirely, keeping width and height
             // unchanged.
-            if (WIDTH_MIN < w2) {
+            if (d > 0 || WIDTH_MIN < w2) {
                 Point p = e.GetPosition(this);
-                // Both offsets divide by the width so the point under the pointer stays put while
-                // the picture grows or shrinks.
-                this.Top -= p.Y/w*(h2-h);
+                // Each offset is scaled by its own side so the point under the pointer stays put
+                // while the picture grows or shrinks.
+                this.Top -= p.Y/h*(h2-h);
                 this.Left -= p.X/w*(w2-w);
                 grdMain.Width = w2;
                 grdMain.Height = h2;
