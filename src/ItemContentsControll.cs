@@ -131,11 +131,11 @@ namespace MicroTwit
         /// <summary>
         /// Assumes the collection is ordered newest first and returns the index of the first item
         /// older than time. For example, with 10:05, 10:03, 10:01 and time 10:02 it returns 2. If
-        /// no item is older, it returns 0.
+        /// no item is older, it returns Count, the end of the collection.
         /// </summary>
         internal int getSuitablePosition(DateTimeOffset time)
         {
-            int position = 0;
+            int position = itemContents.Count;
             for (int index = 0; index < itemContents.Count; index++)
             {
                 if (itemContents[index].TweetTimeOrg < time)

@@ -9,6 +9,7 @@ using Mastonet.Enums;
 
 using log4net;
 using HtmlAgilityPack;
+using System.Text.RegularExpressions;
 
 namespace MicroTwit
 {
@@ -85,7 +86,7 @@ namespace MicroTwit
                         if (!string.IsNullOrWhiteSpace(keyword))
                         {
                             options.Limit = count;
-                            if (int.TryParse(keyword, out int id))
+                            if (long.TryParse(keyword, out long id))
                             {
                                 timeline = await client.GetAccountStatuses(id, options);
                             }
@@ -195,7 +196,7 @@ namespace MicroTwit
         {
             var doc = new HtmlDocument() { OptionWriteEmptyNodes = true };
             // Line breaks are turned into newlines first because InnerText drops tags.
-            doc.LoadHtml(content.Replace("<br>", Environment.NewLine));
+            doc.LoadHtml(Regex.Replace(content, "<br ?/?>", Environment.NewLine));
             return doc.DocumentNode.InnerText;
         }
 
@@ -220,7 +221,8 @@ namespace MicroTwit
             var temp = new List<string>();
             for (int lp = 0; lp < mediaAttachments.Count(); lp++)
             {
-                temp.Add(mediaAttachments.ElementAt(lp).RemoteUrl);
+                // Media on the account's own server has no remote address, only its own.
+                temp.Add(mediaAttachments.ElementAt(lp).RemoteUrl ?? mediaAttachments.ElementAt(lp).Url);
             }
 
             return temp;
@@ -228,7 +230,8 @@ namespace MicroTwit
 
         private string makeMediaUrlSpecification(Status status)
         {
-            return string.Format("{0}/media/", status.Account.AccountName.Replace(status.Account.UserName + "@", ""));
+            // A local account's name has no server part; its server is the account's instance.
+            return string.Format("{0}/media/", status.Account.AccountName.Contains("@") ? status.Account.AccountName.Replace(status.Account.UserName + "@", "") : new InstanceManager().getName(INSTANCE));
         }
     }
 }

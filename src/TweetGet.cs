@@ -86,9 +86,10 @@ namespace MicroTwit
                             {
                                 // Code 0 is treated as a lookup the timeline call could not serve;
                                 // the profile is then fetched with the keyword as a screen name,
-                                // and the timeline keeps whatever the previous call left.
+                                // and no posts are shown.
                                 if (ex.Errors[0].Code == 0)
                                 {
+                                    this.timeline = null;
                                     setUserInformation(tokens.Users.Show(screen_name => keyword));
                                     break;
                                 }
@@ -137,7 +138,8 @@ namespace MicroTwit
         {
             // The session is kept for authenticationComplete, which must be called afterwards with
             // the PIN.
-            session = CoreTweet.OAuth.Authorize(API_KEY, API_SECRET);
+            session = CoreTweet.OAuth.Authorize(string.IsNullOrEmpty(Settings.Default.API_KEY) ? API_KEY : Settings.Default.API_KEY,
+                string.IsNullOrEmpty(Settings.Default.API_SECRET) ? API_SECRET : Settings.Default.API_SECRET);
             return session.AuthorizeUri;
         }
 

@@ -194,7 +194,7 @@ namespace MicroTwit
             TweetListContainer tlc = listTweet.Find(x => x.Id == id);
             if (tlc != null && tlc.Id == id)
             {
-                if (tlc.InReplyStatusId.HasValue)
+                if (tlc.InReplyStatusId.HasValue && isExistIdInList(tlc.InReplyStatusId.Value))
                 {
                     // Recursion walks up through parents that are in the list; a parent that is
                     // missing ends the walk at the last post found.

@@ -114,11 +114,12 @@ namespace CoreTweet
             return new Tokens { ConsumerKey = consumerKey, ConsumerSecret = consumerSecret, AccessToken = accessToken, AccessTokenSecret = accessSecret };
         }
 
-        /// <summary>Reads the service's file and checks that these are the signed-in account's tokens.</summary>
+        /// <summary>Reads the service's file and checks that these are the signed-in account's tokens, for its app.</summary>
         internal TwitterService Open()
         {
             var service = TwitterService.Load();
-            if (AccessToken != service.AccessToken || AccessTokenSecret != service.AccessTokenSecret)
+            if (AccessToken != service.AccessToken || AccessTokenSecret != service.AccessTokenSecret
+                || (service.ConsumerKey != null && ConsumerKey != service.ConsumerKey))
             {
                 throw new TwitterException(89, "Invalid or expired token.");
             }
@@ -151,6 +152,8 @@ namespace CoreTweet
             {
                 throw new TwitterException(32, "Invalid PIN.");
             }
+            service.ConsumerKey = session.ConsumerKey;
+            service.Save();
             var tokens = Tokens.Create(session.ConsumerKey, session.ConsumerSecret, service.AccessToken, service.AccessTokenSecret);
             tokens.ScreenName = service.User(service.UserId).ScreenName;
             return tokens;
@@ -166,6 +169,8 @@ namespace CoreTweet
         [DataMember(Name = "pin")] internal string Pin { get; set; }
         [DataMember(Name = "access_token")] internal string AccessToken { get; set; }
         [DataMember(Name = "access_token_secret")] internal string AccessTokenSecret { get; set; }
+        /// <summary>The key of the app the tokens were last issued to; they serve no other app.</summary>
+        [DataMember(Name = "consumer_key")] internal string ConsumerKey { get; set; }
         [DataMember(Name = "user_id")] internal long UserId { get; set; }
         [DataMember(Name = "users")] internal List<User> Users { get; set; }
         [DataMember(Name = "statuses")] internal List<Status> Statuses { get; set; }

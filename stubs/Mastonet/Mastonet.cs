@@ -46,6 +46,7 @@ namespace Mastonet.Entities
     public class Attachment
     {
         [DataMember(Name = "remote_url")] public string RemoteUrl { get; set; }
+        [DataMember(Name = "url")] public string Url { get; set; }
     }
 
     /// <summary>

@@ -50,12 +50,13 @@ namespace MicroTwit.Tests
             System.IO.File.WriteAllText(TestData.MASTODON_INSTANCE + ".json", """
             { "code": "c", "access_token": "mtok", "account_id": 1,
               "accounts": [ { "id": 1, "username": "me", "acct": "me", "display_name": "Me", "note": "" } ],
-              "statuses": [ { "id": 7, "account_id": 1, "created_at": "2026-12-13T09:00:00Z", "content": "<p>line one<br>line two</p>", "sensitive": true,
-                              "media_attachments": [ { "remote_url": "https://files.test/a.png" }, { "remote_url": "https://files.test/b.png" } ] } ] }
+              "statuses": [ { "id": 7, "account_id": 1, "created_at": "2026-12-13T09:00:00Z", "content": "<p>line one<br>line two<br />line three</p>", "sensitive": true,
+                              "media_attachments": [ { "remote_url": "https://files.test/a.png" }, { "url": "https://mstdn.test/b.png" } ] } ] }
             """);
             var toot = (await Fetch(MODE.Timeline)).selectTweet(0);
-            Assert.Equal("line one" + System.Environment.NewLine + "line two", toot.Text);
-            Assert.Equal(new[] { "https://files.test/a.png", "https://files.test/b.png" }, toot.MediaUrls);
+            Assert.Equal(string.Join(System.Environment.NewLine, "line one", "line two", "line three"), toot.Text);
+            // Media kept on the account's own server has no remote address.
+            Assert.Equal(new[] { "https://files.test/a.png", "https://mstdn.test/b.png" }, toot.MediaUrls);
             Assert.True(toot.IsSensitive);
             Assert.False(toot.Retweeted);
         }
@@ -66,6 +67,7 @@ namespace MicroTwit.Tests
             Properties.Settings.Default.TOOT_COUNT_GET = 5;
             Assert.Equal(new long[] { 45, 44, 43, 42, 41 }, (await Fetch(MODE.UserTimeline, "2")).getIdList().Select(c => c.Id));
             Assert.Equal(new long[] { 2 }, (await Fetch(MODE.UserTimeline, "1")).getIdList().Select(c => c.Id));
+            Assert.Equal(new long[] { 47 }, (await Fetch(MODE.UserTimeline, "109000000000000003")).getIdList().Select(c => c.Id));
         }
 
         [Fact]

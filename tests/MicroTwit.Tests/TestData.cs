@@ -53,7 +53,8 @@ namespace MicroTwit.Tests
         }
 
         /// <summary>
-        /// "me" (1) follows bob@remote.test (2). Status 1..45 by bob, one minute apart; 46 is my boost of 2.
+        /// "me" (1) follows bob@remote.test (2). Status 1..45 by bob, one minute apart; 46 is my boost of 2;
+        /// 47 by eve, whose id is past 32 bits.
         /// </summary>
         internal static void WriteMastodon()
         {
@@ -63,12 +64,14 @@ namespace MicroTwit.Tests
                 statuses.Add($$"""{ "id": {{i}}, "account_id": 2, "created_at": "2026-12-13T09:{{i:00}}:00Z", "content": "<p>toot {{i}}</p>", "favourites_count": 1, "reblogs_count": 1, "reblogged": {{(i == 2 ? "true" : "false")}}, "media_attachments": [] }""");
             }
             statuses.Add("""{ "id": 46, "account_id": 1, "created_at": "2026-12-13T10:00:00Z", "content": "", "reblog_id": 2 }""");
+            statuses.Add("""{ "id": 47, "account_id": 109000000000000003, "created_at": "2026-12-13T08:00:00Z", "content": "<p>eve</p>" }""");
             File.WriteAllText(MASTODON_INSTANCE + ".json", $$"""
             {
               "code": "code42", "access_token": "mtok", "account_id": 1,
               "accounts": [
                 { "id": 1, "username": "me", "acct": "me", "display_name": "Me", "note": "", "statuses_count": 1, "following": [2] },
-                { "id": 2, "username": "bob", "acct": "bob@remote.test", "display_name": "Bob", "note": "<p>hi</p>", "statuses_count": 45 }
+                { "id": 2, "username": "bob", "acct": "bob@remote.test", "display_name": "Bob", "note": "<p>hi</p>", "statuses_count": 45 },
+                { "id": 109000000000000003, "username": "eve", "acct": "eve", "display_name": "Eve", "note": "", "statuses_count": 1 }
               ],
               "statuses": [ {{string.Join(",\n", statuses)}} ]
             }

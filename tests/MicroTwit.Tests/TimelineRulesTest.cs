@@ -44,6 +44,30 @@ namespace MicroTwit.Tests
             Assert.Equal(new long[] { 2 }, list.getOverMaxIdList(3));
             Assert.Equal(new long[] { 1, 2, 3 }, list.getOverMaxIdList(2));
             Assert.Empty(list.getOverMaxIdList(5));
+            // A reply whose parent is no longer stored is a thread of one.
+            Assert.Equal(new long[] { 2 }, Stored(Post(2, 1), Post(3), Post(4)).getOverMaxIdList(2));
+        }
+
+        [Fact]
+        public void NewPostGoesBeforeTheFirstOlderShownOne()
+        {
+            // ItemContent needs WPF to be constructed; only its time is read here.
+            var type = typeof(ItemContentsControll).Assembly.GetType("MicroTwit.ItemContent");
+            var shown = (System.Collections.IList)Activator.CreateInstance(typeof(ObservableCollection<>).MakeGenericType(type));
+            foreach (long time in new long[] { 5, 3, 1 })
+            {
+                var item = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                type.GetProperty("TweetTimeOrg").SetValue(item, DateTimeOffset.FromUnixTimeSeconds(time));
+                shown.Add(item);
+            }
+            var lists = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(shown.GetType()));
+            lists.Add(shown);
+            var control = (ItemContentsControll)Activator.CreateInstance(typeof(ItemContentsControll),
+                System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance, null, new object[] { lists }, null);
+            control.setMode(0);
+            Assert.Equal(0, control.getSuitablePosition(DateTimeOffset.FromUnixTimeSeconds(6)));
+            Assert.Equal(2, control.getSuitablePosition(DateTimeOffset.FromUnixTimeSeconds(2)));
+            Assert.Equal(3, control.getSuitablePosition(DateTimeOffset.FromUnixTimeSeconds(0)));
         }
 
         [Fact]

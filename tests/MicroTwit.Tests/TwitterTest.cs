@@ -125,8 +125,10 @@ namespace MicroTwit.Tests
         }
 
         [Fact]
-        public void PinSignInGivesTheAccountsTokens()
+        public async Task PinSignInGivesTheAccountsTokens()
         {
+            Properties.Settings.Default.API_KEY = "own key";
+            Properties.Settings.Default.API_SECRET = "own secret";
             var tweetGet = new TweetGet(0);
             Assert.True(tweetGet.makeAuthorizeUri().IsFile);
             var account = tweetGet.authenticationComplete("1234567");
@@ -137,6 +139,9 @@ namespace MicroTwit.Tests
             var wrong = tweetGet.authenticationComplete("7654321");
             Assert.Null(wrong.access_token);
             Assert.Null(wrong.ScreenName);
+
+            // The tokens are issued for the key in settings, which the fetch then uses.
+            await Fetch(MODE.Timeline);
         }
     }
 }
