@@ -375,9 +375,13 @@ namespace MicroTwit
                 // Splits on space, newline and the full-width space, so each token is tested as a
                 // whole URL.
                 string[] lines = text.Split(new char[] { ' ', '\n', '　' }); //Twitter的には半角or全角スペースと\nが改行なのか
+                int tokenStart = 0;
 
                 foreach (string v in lines)
                 {
+                    // Each token starts one separator after the end of the one before it.
+                    int start = tokenStart;
+                    tokenStart += v.Length + 1;
                     if (!string.IsNullOrWhiteSpace(v))
                     {
                         Match m = Regex.Match(v, REG_URL_EXP);
@@ -387,9 +391,7 @@ namespace MicroTwit
                             list.Add(m.Value);
 
                             MatchUrls matchUrl1 = new MatchUrls();
-                            // IndexOf finds the first occurrence, so a URL repeated in the text
-                            // records the first position for every match.
-                            matchUrl1.start = text.IndexOf(m.Value);
+                            matchUrl1.start = start;
                             // end is inclusive, e.g. a 20-character URL at 5 spans 5 to 24.
                             matchUrl1.end = matchUrl1.start + m.Value.Length - 1;
                             matchUrl1.url = m.Value;

@@ -631,10 +631,10 @@ namespace MicroTwit
                                     Dispatcher.Invoke(new UpdateListItemDelegate(updateListItem), tg);
                                     tweetlist[instance].addAryList(tg);
                                     if (tg.InReplyToStatusId != null &&
-                                        tweetlist[instance].isExistIdInList((long)tg.Id) == true)
+                                        tweetlist[instance].isExistIdInList((long)tg.InReplyToStatusId) == true)
                                     {
-                                        // A reply whose id is now in the list has its thread
-                                        // pulled together next to the tweet it answers.
+                                        // A reply to a tweet in the list has its thread pulled
+                                        // together next to the tweet it answers.
                                         Dispatcher.Invoke(new MoveTweetToPrev(moveTweetToPrev), tg.InReplyToStatusId, tg.Id, instance);
                                     }
                                 }
@@ -857,7 +857,7 @@ namespace MicroTwit
                                     foreach (string path in imgurl.getPaths(tg.quotedInformation.Text))
                                     {
                                         string newImgUrl = path;
-                                        BitmapImage img = imgurl.getExtImage(ref newImgUrl, width * 0.92, algo, tg.IsSensitive);
+                                        BitmapImage img = imgurl.getExtImage(ref newImgUrl, width * 0.92, algo, tg.quotedInformation.IsSensitive);
                                         if (img != null)
                                         {
                                             newQuotedImages.Add(newImgUrl, img);
@@ -2161,19 +2161,20 @@ namespace MicroTwit
                 itemContentsControll.getTargetIndex(selectedTweetId,selectedInstance));
             InstanceManager im = new InstanceManager();
 
-            // The current state and id are captured on the UI thread before the background task
-            // starts.
+            // The current state, id and account are captured on the UI thread before the background
+            // task starts.
             bool isDone = item.IsRetweeted.Value;
             long tweetId = item.TweetId;
+            int instance = selectedInstance;
 
             TweetBase.TweetedStatus status = TweetBase.TweetedStatus.NOAUTH;
 
             System.Threading.Tasks.Task.Factory.StartNew(async () =>
             {
-                switch (im.getKind(selectedInstance))
+                switch (im.getKind(instance))
                 {
                     case AccountItems.INSTANCE_KIND.TWITTER:
-                        TweetPost post = new TweetPost(selectedInstance);
+                        TweetPost post = new TweetPost(instance);
                         if (isDone)
                         {
                             status = post.unretweetTweet(tweetId);
@@ -2184,7 +2185,7 @@ namespace MicroTwit
                         }
                         break;
                     case AccountItems.INSTANCE_KIND.MASTODON:
-                        TootPost toot = new TootPost(selectedInstance);
+                        TootPost toot = new TootPost(instance);
                         if (isDone)
                         {
                             status = await toot.unretweetTweet(tweetId);
@@ -2201,7 +2202,7 @@ namespace MicroTwit
                 {
                     // The UI changes only after the server reports ONLINE. !isDone is the new
                     // state.
-                    Dispatcher.Invoke(new UpdateRetweetStatus(updateRetweetStatus), tweetId, selectedInstance, !isDone);
+                    Dispatcher.Invoke(new UpdateRetweetStatus(updateRetweetStatus), tweetId, instance, !isDone);
                 }
             });
         }
@@ -2220,15 +2221,16 @@ namespace MicroTwit
 
             bool isDone = item.IsFavorited.Value;
             long tweetId = item.TweetId;
+            int instance = selectedInstance;
 
             TweetBase.TweetedStatus status = TweetBase.TweetedStatus.NOAUTH;
 
             System.Threading.Tasks.Task.Factory.StartNew(async () =>
             {
-                switch (im.getKind(selectedInstance))
+                switch (im.getKind(instance))
                 {
                     case AccountItems.INSTANCE_KIND.TWITTER:
-                        TweetPost post = new TweetPost(selectedInstance);
+                        TweetPost post = new TweetPost(instance);
                         if (isDone)
                         {
                             status = post.unfavoriteTweet(tweetId);
@@ -2239,7 +2241,7 @@ namespace MicroTwit
                         }
                         break;
                     case AccountItems.INSTANCE_KIND.MASTODON:
-                        TootPost toot = new TootPost(selectedInstance);
+                        TootPost toot = new TootPost(instance);
                         if (isDone)
                         {
                             status = await toot.unfavoriteTweet(tweetId);
@@ -2256,7 +2258,7 @@ namespace MicroTwit
                 {
                     // The favorite handler is created through the retweet delegate type, which has
                     // the same signature.
-                    Dispatcher.Invoke(new UpdateRetweetStatus(updateFavoriteStatus), tweetId, selectedInstance, !isDone);
+                    Dispatcher.Invoke(new UpdateRetweetStatus(updateFavoriteStatus), tweetId, instance, !isDone);
                 }
             });
         }

@@ -23,9 +23,13 @@ namespace MicroTwit
             // Splits on space, newline and the ideographic space U+3000. Tabs and punctuation stay
             // inside tokens.
             String[] str = text.Split(new char[] { ' ', '\n', '　' });
+            int tokenStart = 0;
 
             foreach (String txt in str)
             {
+                // Each token starts one separator after the end of the one before it.
+                int start = tokenStart;
+                tokenStart += txt.Length + 1;
                 if (string.IsNullOrWhiteSpace(text) == true)
                 {
                     continue;
@@ -35,8 +39,6 @@ namespace MicroTwit
                 Match m = Regex.Match(txt, REG_EXP_SCREENNAME);
                 if (m.Success == true)
                 {
-                    // 始
-                    int start = text.IndexOf(m.Value);
                     // 終
                     int end = start + m.Value.Length - 1;
                     String url = m.Value;

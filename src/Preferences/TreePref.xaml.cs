@@ -586,6 +586,7 @@ namespace MicroTwit.Preferences
             if (this.tweetGet != null)
             {
                 AccountItems id = this.tweetGet.authenticationComplete(item.PinCode);
+                bool wasPlaceholder = "+".Equals(item.Header);
                 // The selected tab is modified in place, turning the placeholder or the current
                 // tab into the authorized account.
                 item.InstanceName = TWITTER_INSTANCE;
@@ -599,9 +600,12 @@ namespace MicroTwit.Preferences
                 this.saveAccountsPreference();
 
                 this.TabItemsTwitter = (ObservableCollection<AccountItems>)this.PrefAccountTabTwitter.ItemsSource;
-                // The former placeholder is now an account, so a fresh "+" tab is appended to keep
-                // one available.
-                this.TabItemsTwitter.Add(new AccountItems { InstanceKind = AccountItems.INSTANCE_KIND.TWITTER, Header = "+" });
+                // When the former placeholder is now an account, a fresh "+" tab is appended to
+                // keep one available.
+                if (wasPlaceholder)
+                {
+                    this.TabItemsTwitter.Add(new AccountItems { InstanceKind = AccountItems.INSTANCE_KIND.TWITTER, Header = "+" });
+                }
                 this.PrefAccountTabTwitter.ItemsSource = this.TabItemsTwitter;
             }
         }
@@ -648,6 +652,7 @@ namespace MicroTwit.Preferences
                 // The pasted PIN is trimmed of surrounding whitespace before it is exchanged.
                 item.PinCode = item.PinCode.Trim();
                 AccountItems id = await this.tootGet.authenticationComplete(item.PinCode);
+                bool wasPlaceholder = "+".Equals(item.Header);
                 item.ScreenName = id.ScreenName;
                 item.access_token = id.access_token;
                 item.created_At = id.created_At;
@@ -658,7 +663,10 @@ namespace MicroTwit.Preferences
                 this.saveAccountsPreference();
 
                 this.TabItemsMastodon = (ObservableCollection<AccountItems>)this.PrefAccountTabMastodon.ItemsSource;
-                this.TabItemsMastodon.Add(new AccountItems { InstanceKind = AccountItems.INSTANCE_KIND.MASTODON, Header = "+" });
+                if (wasPlaceholder)
+                {
+                    this.TabItemsMastodon.Add(new AccountItems { InstanceKind = AccountItems.INSTANCE_KIND.MASTODON, Header = "+" });
+                }
                 this.PrefAccountTabMastodon.ItemsSource = this.TabItemsMastodon;
             }
         }
