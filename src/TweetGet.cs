@@ -18,15 +18,15 @@ namespace MicroTwit
         // constructor
         internal TweetGet(int instance) : base(instance)
         {
+            // A non-empty key in settings overrides the built-in one.
+            api_key = string.IsNullOrEmpty(global::MicroTwit.Properties.Settings.Default.API_KEY) ? API_KEY : global::MicroTwit.Properties.Settings.Default.API_KEY;
+            api_secret = string.IsNullOrEmpty(global::MicroTwit.Properties.Settings.Default.API_SECRET) ? API_SECRET : global::MicroTwit.Properties.Settings.Default.API_SECRET;
             // Without a stored account the tokens stay unset and every fetch ends in an error
             // status.
             InstanceManager instanceManager = new InstanceManager();
             AccountItems accountItem = instanceManager.getAccountItems(instance);
             if (accountItem != null)
             {
-                // A non-empty key in settings overrides the built-in one.
-                api_key = string.IsNullOrEmpty(global::MicroTwit.Properties.Settings.Default.API_KEY) ? API_KEY : global::MicroTwit.Properties.Settings.Default.API_KEY;
-                api_secret = string.IsNullOrEmpty(global::MicroTwit.Properties.Settings.Default.API_SECRET) ? API_SECRET : global::MicroTwit.Properties.Settings.Default.API_SECRET;
                 access_token = accountItem.access_token;
                 access_token_secret = accountItem.access_token_secret;
                 pin_code = accountItem.PinCode;
@@ -138,8 +138,7 @@ namespace MicroTwit
         {
             // The session is kept for authenticationComplete, which must be called afterwards with
             // the PIN.
-            session = CoreTweet.OAuth.Authorize(string.IsNullOrEmpty(Settings.Default.API_KEY) ? API_KEY : Settings.Default.API_KEY,
-                string.IsNullOrEmpty(Settings.Default.API_SECRET) ? API_SECRET : Settings.Default.API_SECRET);
+            session = CoreTweet.OAuth.Authorize(api_key, api_secret);
             return session.AuthorizeUri;
         }
 
