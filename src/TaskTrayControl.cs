@@ -136,30 +136,30 @@ namespace MicroTwit
 		private void settingItem_Click(Object sender, EventArgs e)
 		{
 			if (prefDialog == null) {
-				int oldInt = Properties.Settings.Default.INTERVAL;
+				int oldInterval = Properties.Settings.Default.INTERVAL;
 				int oldImageAlgo = Properties.Settings.Default.IMAGE_ALGO;
 				string oldColorBG = Properties.Settings.Default.COLOR_WINDOW_BACK;
 				string oldColor = Properties.Settings.Default.COLOR_TEXT;
-				string oldFonSize = Properties.Settings.Default.TWEET_FONT_SIZE;
-				string oldicoSsize = Properties.Settings.Default.USER_ICON_SIZE;
-				string oldusrSsize = Properties.Settings.Default.USER_NAME_FONT_SIZE;
-				string oldscrSsize = Properties.Settings.Default.SCREENNAME_FONT_SIZE;
-				string oldtwtSsize = Properties.Settings.Default.TWEET_TIME_FONT_SIZE;
-				string oldrrusSsize = Properties.Settings.Default.RETWEET_USER_FONT_SIZE;
-				string oldrrisSsize = Properties.Settings.Default.RETWEET_USER_ICON_SIZE;
-				string oldrewSsize = Properties.Settings.Default.RETWEETED_USER_FONT_SIZE;
-				string oldrewisSsize = Properties.Settings.Default.RETWEETED_USER_ICON_SIZE;
-				string oldfvusSsize = Properties.Settings.Default.FAVORITED_USER_FONT_SIZE;
-				string oldfvuisSsize = Properties.Settings.Default.FAVORITED_USER_ICON_SIZE;
-				double oldimgSsize = Properties.Settings.Default.SEARCH_BOX_FONT_SIZE;
-				int olduiisSsize = Properties.Settings.Default.USER_INFO_ICON_SIZE;
-				int olduifsSsize = Properties.Settings.Default.USER_INFO_FONT_SIZE;
-				double oldimgrsSsize = Properties.Settings.Default.IMAGE_RATIO;
+				string oldTweetFontSize = Properties.Settings.Default.TWEET_FONT_SIZE;
+				string oldUserIconSize = Properties.Settings.Default.USER_ICON_SIZE;
+				string oldUserNameFontSize = Properties.Settings.Default.USER_NAME_FONT_SIZE;
+				string oldScreenNameFontSize = Properties.Settings.Default.SCREENNAME_FONT_SIZE;
+				string oldTweetTimeFontSize = Properties.Settings.Default.TWEET_TIME_FONT_SIZE;
+				string oldRetweetUserFontSize = Properties.Settings.Default.RETWEET_USER_FONT_SIZE;
+				string oldRetweetUserIconSize = Properties.Settings.Default.RETWEET_USER_ICON_SIZE;
+				string oldRetweetedUserFontSize = Properties.Settings.Default.RETWEETED_USER_FONT_SIZE;
+				string oldRetweetedUserIconSize = Properties.Settings.Default.RETWEETED_USER_ICON_SIZE;
+				string oldFavoritedUserFontSize = Properties.Settings.Default.FAVORITED_USER_FONT_SIZE;
+				string oldFavoritedUserIconSize = Properties.Settings.Default.FAVORITED_USER_ICON_SIZE;
+				double oldSearchBoxFontSize = Properties.Settings.Default.SEARCH_BOX_FONT_SIZE;
+				int oldUserInfoIconSize = Properties.Settings.Default.USER_INFO_ICON_SIZE;
+				int oldUserInfoFontSize = Properties.Settings.Default.USER_INFO_FONT_SIZE;
+				double oldImageRatio = Properties.Settings.Default.IMAGE_RATIO;
 				prefDialog = new Preferences.TreePref(this);
 				prefDialog.ShowDialog();
 				prefDialog = null;
 
-				if (oldInt != Properties.Settings.Default.INTERVAL)
+				if (oldInterval != Properties.Settings.Default.INTERVAL)
 				{
 					form.UpdateTimer(MainWindow.TWEET_MODE.Timeline, false);
 				}
@@ -185,18 +185,18 @@ namespace MicroTwit
 				Properties.Settings.Default.SEARCH_BOX_HEIGHT = Properties.Settings.Default.SEARCH_BOX_FONT_SIZE * 2.2;	//プロパティが更新された事を反映させる為
 				Properties.Settings.Default.Save();
 				if (oldColor != Properties.Settings.Default.COLOR_TEXT ||
-					oldFonSize != Properties.Settings.Default.TWEET_FONT_SIZE ||
-					oldicoSsize != Properties.Settings.Default.USER_ICON_SIZE ||
-					oldusrSsize != Properties.Settings.Default.USER_NAME_FONT_SIZE ||
-					oldscrSsize != Properties.Settings.Default.SCREENNAME_FONT_SIZE ||
-					oldtwtSsize != Properties.Settings.Default.TWEET_TIME_FONT_SIZE||
-					oldrrusSsize != Properties.Settings.Default.RETWEET_USER_FONT_SIZE ||
-					oldrrisSsize != Properties.Settings.Default.RETWEET_USER_ICON_SIZE ||
-					oldrewSsize != Properties.Settings.Default.RETWEETED_USER_FONT_SIZE ||
-					oldrewisSsize != Properties.Settings.Default.RETWEETED_USER_ICON_SIZE ||
-					oldfvusSsize != Properties.Settings.Default.FAVORITED_USER_FONT_SIZE ||
-					oldfvuisSsize != Properties.Settings.Default.FAVORITED_USER_ICON_SIZE ||
-					oldimgrsSsize != Properties.Settings.Default.IMAGE_RATIO)
+					oldTweetFontSize != Properties.Settings.Default.TWEET_FONT_SIZE ||
+					oldUserIconSize != Properties.Settings.Default.USER_ICON_SIZE ||
+					oldUserNameFontSize != Properties.Settings.Default.USER_NAME_FONT_SIZE ||
+					oldScreenNameFontSize != Properties.Settings.Default.SCREENNAME_FONT_SIZE ||
+					oldTweetTimeFontSize != Properties.Settings.Default.TWEET_TIME_FONT_SIZE||
+					oldRetweetUserFontSize != Properties.Settings.Default.RETWEET_USER_FONT_SIZE ||
+					oldRetweetUserIconSize != Properties.Settings.Default.RETWEET_USER_ICON_SIZE ||
+					oldRetweetedUserFontSize != Properties.Settings.Default.RETWEETED_USER_FONT_SIZE ||
+					oldRetweetedUserIconSize != Properties.Settings.Default.RETWEETED_USER_ICON_SIZE ||
+					oldFavoritedUserFontSize != Properties.Settings.Default.FAVORITED_USER_FONT_SIZE ||
+					oldFavoritedUserIconSize != Properties.Settings.Default.FAVORITED_USER_ICON_SIZE ||
+					oldImageRatio != Properties.Settings.Default.IMAGE_RATIO)
 				{
 					form.updateColorAndFont();
 
@@ -205,7 +205,7 @@ namespace MicroTwit
 				{
 					form.updateBackgroundColor();
 				}
-				if (oldimgSsize != Properties.Settings.Default.SEARCH_BOX_FONT_SIZE)
+				if (oldSearchBoxFontSize != Properties.Settings.Default.SEARCH_BOX_FONT_SIZE)
 				{
 					form.txtSearch.FontSize = Properties.Settings.Default.SEARCH_BOX_FONT_SIZE;
 					form.bdrSearch.Height = Properties.Settings.Default.SEARCH_BOX_HEIGHT;
@@ -214,7 +214,7 @@ namespace MicroTwit
 					form.MainListSearch.Margin = new Thickness(0, Properties.Settings.Default.SEARCH_BOX_HEIGHT, 0, 0);
 					form.btnBackUserInfo.Width = Properties.Settings.Default.SEARCH_BOX_HEIGHT;
 				}
-				if (olduifsSsize != Properties.Settings.Default.USER_INFO_FONT_SIZE || olduiisSsize != Properties.Settings.Default.USER_INFO_ICON_SIZE)
+				if (oldUserInfoFontSize != Properties.Settings.Default.USER_INFO_FONT_SIZE || oldUserInfoIconSize != Properties.Settings.Default.USER_INFO_ICON_SIZE)
 				{
 					form.imgUserInfoIcon.Width = Properties.Settings.Default.USER_INFO_ICON_SIZE;
 					form.lblUserInfoDescription.FontSize = Properties.Settings.Default.USER_INFO_FONT_SIZE;
