@@ -151,8 +151,7 @@ namespace MicroTwit
             // absolute, i.e. an address relative to the site root.
             string domain = getDomainInUrl(url);
             int width1=0, height1=0;
-            List<ImageFromWeb> ifmList = new List<ImageFromWeb>();
-            ifmList = xmlToList();
+            List<ImageFromWeb> ifmList = xmlToList();
 
             // With no matching rule set the page URL itself is loaded as a picture.
             ImageFromWeb ifm = getIfmByDomain(ifmList, url);
@@ -390,13 +389,13 @@ namespace MicroTwit
                         {
                             list.Add(m.Value);
 
-                            MatchUrls matchUrl1 = new MatchUrls();
-                            matchUrl1.start = start;
+                            MatchUrls matchUrl = new MatchUrls();
+                            matchUrl.start = start;
                             // end is inclusive, e.g. a 20-character URL at 5 spans 5 to 24.
-                            matchUrl1.end = matchUrl1.start + m.Value.Length - 1;
-                            matchUrl1.url = m.Value;
+                            matchUrl.end = matchUrl.start + m.Value.Length - 1;
+                            matchUrl.url = m.Value;
 
-                            matchUrls.Add(matchUrl1);
+                            matchUrls.Add(matchUrl);
                         }
                     }
                 }

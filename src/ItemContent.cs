@@ -106,8 +106,7 @@ namespace MicroTwit
             get
             {
                 // RetweetCount never returns null, so this only tests for a count above zero.
-                var ret = (this.RetweetCount > 0) ? true : false;
-                return (ret == false) ? UI_COLLAPPSED : UI_VISIBLE;
+                return (this.RetweetCount > 0) ? UI_VISIBLE : UI_COLLAPPSED;
             }
         }
 
@@ -115,8 +114,7 @@ namespace MicroTwit
         {
             get
             {
-                var ret = (this.FavoriteCount > 0) ? true : false;
-                return (ret == false) ? UI_COLLAPPSED : UI_VISIBLE;
+                return (this.FavoriteCount > 0) ? UI_VISIBLE : UI_COLLAPPSED;
             }
         }
 
@@ -125,13 +123,13 @@ namespace MicroTwit
             get { return this._IsRetweeted; }
             // Null is stored as false. RetweetedIcon is derived from this flag, so the icon
             // binding is told to reload.
-            set { this._IsRetweeted = (value ?? false) == true; OnPropertyChanged("RetweetedIcon"); }
+            set { this._IsRetweeted = value ?? false; OnPropertyChanged("RetweetedIcon"); }
         }
 
         public bool? IsFavorited
         {
             get { return this._IsFavorited; }
-            set { this._IsFavorited = (value ?? false) == true; OnPropertyChanged("FavoritedIcon"); }
+            set { this._IsFavorited = value ?? false; OnPropertyChanged("FavoritedIcon"); }
         }
 
         public bool? IsSensitive
@@ -139,7 +137,7 @@ namespace MicroTwit
             get { return this._IsSensitive; }
             // No notification is raised here; the value is only picked up when the binding first
             // reads it.
-            set { this._IsSensitive = (value ?? false) == true; }
+            set { this._IsSensitive = value ?? false; }
         }
         public String ToolTip
         {
@@ -167,33 +165,33 @@ namespace MicroTwit
         {
             // Any value other than BORDER_NONE counts as a drawn border, including values assigned
             // directly to TweetBorder.
-            get { return (this.TweetBorder != BORDER_NONE) ? true : false; }
-            set { this.TweetBorder = (value == true) ? BORDER_UNDER : BORDER_NONE; }
+            get { return this.TweetBorder != BORDER_NONE; }
+            set { this.TweetBorder = value ? BORDER_UNDER : BORDER_NONE; }
         }
 
         public bool IsDrawChain
         {
-            get { return (this.TweetChain != BORDER_NONE) ? true : false; }
-            set { this.TweetChain = (value == true) ? BORDER_CHAIN : BORDER_NONE; }
+            get { return this.TweetChain != BORDER_NONE; }
+            set { this.TweetChain = value ? BORDER_CHAIN : BORDER_NONE; }
         }
 
         public bool IsExpanded
         {
             // Only the exact string "Visible" counts as expanded.
-            get { return (this.ExpandVisibility == UI_VISIBLE) ? true : false; }
-            set { this.ExpandVisibility = (value == true) ? UI_VISIBLE : UI_COLLAPPSED; }
+            get { return this.ExpandVisibility == UI_VISIBLE; }
+            set { this.ExpandVisibility = value ? UI_VISIBLE : UI_COLLAPPSED; }
         }
 
         public bool IsContracted
         {
-            get { return (this.ContractVisibility == UI_VISIBLE) ? true : false; }
-            set { this.ContractVisibility = (value == true) ? UI_VISIBLE : UI_COLLAPPSED; }
+            get { return this.ContractVisibility == UI_VISIBLE; }
+            set { this.ContractVisibility = value ? UI_VISIBLE : UI_COLLAPPSED; }
         }
 
         public bool IsListItemVisible
         {
-            get { return (this.ListItemVisibility == UI_VISIBLE) ? true : false; }
-            set { this.ListItemVisibility = (value == true) ? UI_VISIBLE : UI_COLLAPPSED; }
+            get { return this.ListItemVisibility == UI_VISIBLE; }
+            set { this.ListItemVisibility = value ? UI_VISIBLE : UI_COLLAPPSED; }
         }
 
         public bool Quoted { get; set; }

@@ -782,7 +782,7 @@ namespace MicroTwit
                         log4net.DebugFormat("window width: {0}", windowWidth);
                         // Image width follows the window, minus 24 px, scaled by IMAGE_RATIO
                         // percent. Example: width 320 and ratio 50 give (320-24)*50/100 = 148 px.
-                        double width = (double)((windowWidth - 24) * Properties.Settings.Default.IMAGE_RATIO / 100);
+                        double width = (windowWidth - 24) * Properties.Settings.Default.IMAGE_RATIO / 100;
                         foreach (int cnt in successlist)
                         {
                             Dictionary<string, BitmapImage> images = new Dictionary<string, BitmapImage>();
@@ -1138,7 +1138,7 @@ namespace MicroTwit
                 targetContent.IsRetweeted = result;
                 // The count is adjusted locally by one instead of being fetched again. The result
                 // true adds 1 and false subtracts 1.
-                targetContent.RetweetCount = targetContent.RetweetCount+((bool)result ? 1:-1);
+                targetContent.RetweetCount = targetContent.RetweetCount+(result ? 1:-1);
             }
         }
 
@@ -1155,7 +1155,7 @@ namespace MicroTwit
             if (targetContent != null)
             {
                 targetContent.IsFavorited = result;
-                targetContent.FavoriteCount = targetContent.FavoriteCount + ((bool)result ? 1 : -1);
+                targetContent.FavoriteCount = targetContent.FavoriteCount + (result ? 1 : -1);
             }
         }
 
@@ -1408,21 +1408,17 @@ namespace MicroTwit
         {
             List<long> relatedids = tweetlist[instance].getAllRelatedTweet(tweetid);
             long parentid = relatedids[relatedids.Count - 1];
-            long rootid = relatedids[0];
             ItemContent icParent = itemContentsControll.getItemContentByIndex(
                 itemContentsControll.getTargetIndex(parentid, instance));
             icParent.IsExpanded = true;
             icParent.IsContracted = false;
 
-            // cnt is counted but not read.
-            int cnt = 0;
             foreach (ItemContent icontent in itemContentsControll.getItemContents())
             {
                 if (relatedids.IndexOf(icontent.TweetId) >= 0)
                 {
                     icontent.IsListItemVisible = true;
                 }
-                cnt++;
             }
         }
 
@@ -1436,7 +1432,6 @@ namespace MicroTwit
             icParent.IsExpanded = false;
             icParent.IsContracted = true;
 
-            int cnt = 0;
             foreach (ItemContent icontent in itemContentsControll.getItemContents())
             {
                 if (relatedids.IndexOf(icontent.TweetId) >= 0)
@@ -1452,7 +1447,6 @@ namespace MicroTwit
                         icontent.IsListItemVisible = true;
                     }
                 }
-                cnt++;
             }
         }
 
@@ -1755,7 +1749,7 @@ namespace MicroTwit
             if (isSmall)
             {
                 ImageUrl urlconv = new ImageUrl();
-                double width = (double)((windowWidth - 24) * Properties.Settings.Default.IMAGE_RATIO / 100);
+                double width = (windowWidth - 24) * Properties.Settings.Default.IMAGE_RATIO / 100;
                 var img = urlconv.getImage(url, width, algo, null);
                 switch (index)
                 {
@@ -1856,7 +1850,6 @@ namespace MicroTwit
 
         private void userinfo_ContextMenuOpening(object sender, RoutedEventArgs e)
         {
-            Object parent = ((UserInformation)sender).sender;
             // In the user-timeline view the user-info context menu is suppressed.
             if(TweetMode == TWEET_MODE.UserTimeline)
             {
@@ -2256,9 +2249,7 @@ namespace MicroTwit
                 }
                 if (status.Equals(TweetBase.TweetedStatus.ONLINE))
                 {
-                    // The favorite handler is created through the retweet delegate type, which has
-                    // the same signature.
-                    Dispatcher.Invoke(new UpdateRetweetStatus(updateFavoriteStatus), tweetId, instance, !isDone);
+                    Dispatcher.Invoke(new UpdateFavoriteStatus(updateFavoriteStatus), tweetId, instance, !isDone);
                 }
             });
         }

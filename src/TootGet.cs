@@ -168,7 +168,7 @@ namespace MicroTwit
                 Name = status.Account.DisplayName;
                 UserId = status.Account.Id;
                 ProfileImageUrl = status.Account.AvatarUrl;
-                CreatedAt = (DateTimeOffset)oStatus.CreatedAt;
+                CreatedAt = oStatus.CreatedAt;
                 TextOriginal = ContentToText(status.Content);
                 MediaUrls = AttachToString(status.MediaAttachments);
                 Retweeted = (oStatus.Reblog != null);

@@ -313,8 +313,7 @@ namespace MicroTwit
         internal bool createShortUrlList(long id)
         {
             bool isExpanded = false;
-            List<string> urlList = new List<string>();
-            urlList = xmlToList();
+            List<string> urlList = xmlToList();
             foreach (ShortUrlList sul in shortUrlLists.FindAll(x => x.id == id))
             {
                 if (urlList.Find(x => sul.expandurl.Contains(x)) != null)

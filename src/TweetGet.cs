@@ -19,8 +19,8 @@ namespace MicroTwit
         internal TweetGet(int instance) : base(instance)
         {
             // A non-empty key in settings overrides the built-in one.
-            api_key = string.IsNullOrEmpty(global::MicroTwit.Properties.Settings.Default.API_KEY) ? API_KEY : global::MicroTwit.Properties.Settings.Default.API_KEY;
-            api_secret = string.IsNullOrEmpty(global::MicroTwit.Properties.Settings.Default.API_SECRET) ? API_SECRET : global::MicroTwit.Properties.Settings.Default.API_SECRET;
+            api_key = string.IsNullOrEmpty(Settings.Default.API_KEY) ? API_KEY : Settings.Default.API_KEY;
+            api_secret = string.IsNullOrEmpty(Settings.Default.API_SECRET) ? API_SECRET : Settings.Default.API_SECRET;
             // Without a stored account the tokens stay unset and every fetch ends in an error
             // status.
             InstanceManager instanceManager = new InstanceManager();
@@ -233,7 +233,7 @@ namespace MicroTwit
                 // keys follow the timeline entry, not the original post.
                 Id = statusRetweeted.Id;
 
-                Retweeted = statusRetweeted.RetweetedStatus == null ? false : true;
+                Retweeted = statusRetweeted.RetweetedStatus != null;
                 ScreenName = status.User.ScreenName;
                 Name = status.User.Name;
                 NameOriginal = statusRetweeted.User.Name;

@@ -131,12 +131,10 @@ namespace MicroTwit.Views
         static string mode;
 
         /// <summary>
-        /// This only copies the new value into the shared static field; the instance cast is
-        /// unused.
+        /// This only copies the new value into the shared static field.
         /// </summary>
         private static void OnTweetModeChanged(DependencyObject obj, DependencyPropertyChangedEventArgs args)
         {
-            UserInformation oURC = (UserInformation)obj;
             mode = (string)args.NewValue;
         }
 
