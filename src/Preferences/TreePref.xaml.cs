@@ -585,14 +585,14 @@ namespace MicroTwit.Preferences
             // Authorize does something only after Get PIN has created tweetGet in this window.
             if (this.tweetGet != null)
             {
-                AccountItems id = this.tweetGet.authenticationComplete(item.PinCode);
+                AccountItems account = this.tweetGet.authenticationComplete(item.PinCode);
                 bool wasPlaceholder = "+".Equals(item.Header);
                 // The selected tab is modified in place, turning the placeholder or the current
                 // tab into the authorized account.
                 item.InstanceName = TWITTER_INSTANCE;
-                item.ScreenName = id.ScreenName;
-                item.access_token = id.access_token;
-                item.access_token_secret = id.access_token_secret;
+                item.ScreenName = account.ScreenName;
+                item.access_token = account.access_token;
+                item.access_token_secret = account.access_token_secret;
                 item.InstanceKind = AccountItems.INSTANCE_KIND.TWITTER;
                 item.Header = string.Format("@{0}", item.ScreenName);
                 // Saving happens before the new "+" tab is added; that tab would be filtered out
@@ -651,13 +651,13 @@ namespace MicroTwit.Preferences
             {
                 // The pasted PIN is trimmed of surrounding whitespace before it is exchanged.
                 item.PinCode = item.PinCode.Trim();
-                AccountItems id = await this.tootGet.authenticationComplete(item.PinCode);
+                AccountItems account = await this.tootGet.authenticationComplete(item.PinCode);
                 bool wasPlaceholder = "+".Equals(item.Header);
-                item.ScreenName = id.ScreenName;
-                item.access_token = id.access_token;
-                item.created_At = id.created_At;
-                item.scope = id.scope;
-                item.token_type = id.token_type;
+                item.ScreenName = account.ScreenName;
+                item.access_token = account.access_token;
+                item.created_At = account.created_At;
+                item.scope = account.scope;
+                item.token_type = account.token_type;
                 item.InstanceKind = AccountItems.INSTANCE_KIND.MASTODON;
                 item.Header = string.Format("{0}@{1}", item.ScreenName, item.InstanceName);
                 this.saveAccountsPreference();
