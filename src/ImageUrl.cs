@@ -30,7 +30,6 @@ namespace MicroTwit
         private const string REG_URL_EXP = "^https?://[-_.!~*'()a-zA-Z0-9;/?:@&=+$,%#]+$";
 
         private const string NSFW = @"icons\NSFW.png";
-        private const string DUMMY = @"icons\imagedummy.png";
 
         /// <summary>
         /// Filled by getPaths and read by getExistUrlInPosision; each getPaths call replaces the
@@ -334,15 +333,6 @@ namespace MicroTwit
         private System.Drawing.Bitmap getNSFWImage()
         {
             return getImageFile(NSFW);
-        }
-
-        /// <summary>
-        /// ダミーイメージを取得する
-        /// </summary>
-        /// <returns></returns>
-        private System.Drawing.Bitmap getDummyImage()
-        {
-            return getImageFile(DUMMY);
         }
 
         /// <summary>

@@ -157,8 +157,6 @@ namespace MicroTwit
         }
         internal QuotedInformation quotedInformation { get; set; }
 
-        internal List<string> quotedMediaUrls { get; set; }
-
         internal class QuotedInformation
         {
             private string _Text;
@@ -227,7 +225,6 @@ namespace MicroTwit
             imageUrl = new ImageUrl();
             shortUrlLists = new List<ShortUrlList>();
             MediaUrls = new List<string>();
-            quotedMediaUrls = new List<string>();
             userInformation = new UserInformation();
             quotedInformation = new QuotedInformation();
         }
