@@ -227,6 +227,12 @@ namespace CoreTweet
             return status.RetweetedStatusId.HasValue ? Find(status.RetweetedStatusId.Value) : status;
         }
 
+        /// <summary>The original of the post named by the "id" parameter.</summary>
+        internal Status Original(Expression<Func<string, object>>[] parameters)
+        {
+            return Original(Convert.ToInt64(Read(parameters)["id"], CultureInfo.InvariantCulture));
+        }
+
         /// <summary>Fills in the author, the retweeted and the quoted post of a stored post.</summary>
         internal Status Link(Status status, bool extended)
         {
@@ -285,7 +291,7 @@ namespace CoreTweet.Rest
         public Status Retweet(params Expression<Func<string, object>>[] parameters)
         {
             var service = tokens.Open();
-            var original = service.Original(Convert.ToInt64(TwitterService.Read(parameters)["id"], CultureInfo.InvariantCulture));
+            var original = service.Original(parameters);
             if (original.IsRetweeted == true)
             {
                 throw new TwitterException(327, "You have already retweeted this Tweet.");
@@ -313,7 +319,7 @@ namespace CoreTweet.Rest
         public Status Unretweet(params Expression<Func<string, object>>[] parameters)
         {
             var service = tokens.Open();
-            var original = service.Original(Convert.ToInt64(TwitterService.Read(parameters)["id"], CultureInfo.InvariantCulture));
+            var original = service.Original(parameters);
             var retweet = service.Statuses.FirstOrDefault(s => s.UserId == service.UserId && s.RetweetedStatusId == original.Id)
                 ?? throw new TwitterException(144, "No status found with that ID.");
             service.Statuses.Remove(retweet);
@@ -372,7 +378,7 @@ namespace CoreTweet.Rest
         Status SetFavorited(Expression<Func<string, object>>[] parameters, bool favorited)
         {
             var service = tokens.Open();
-            var original = service.Original(Convert.ToInt64(TwitterService.Read(parameters)["id"], CultureInfo.InvariantCulture));
+            var original = service.Original(parameters);
             if ((original.IsFavorited == true) == favorited)
             {
                 throw favorited ? new TwitterException(139, "You have already favorited this status.")
